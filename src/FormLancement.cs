@@ -79,8 +79,11 @@ namespace AccesWebValvidexNetCore
             {
                 Program.GestionToken.TokenWebValvidex.CodeRetour = CodeRetour.LoginEnException;
                 Program.GestionToken.TokenWebValvidex.ErreurDescription = ex.Message;
-                // An exception returns before LogResult and Close, leaving only the error code and
-                // message set and the form open.
+                LogResult();
+                if (!Program.Debug)
+                {
+                    this.Close();
+                }
                 return;
             }
 
@@ -141,6 +144,11 @@ namespace AccesWebValvidexNetCore
             {
                 Program.GestionToken.TokenWebValvidex.CodeRetour = CodeRetour.RefreshEnException;
                 Program.GestionToken.TokenWebValvidex.ErreurDescription = ex.Message;
+                LogResult();
+                if (!Program.Debug)
+                {
+                    this.Close();
+                }
                 return;
             }
 

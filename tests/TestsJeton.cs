@@ -79,5 +79,14 @@ namespace AccesWebValvidexNetCore
         {
             Assert.Equal(CodeRetour.LoginEnErreur, Lancer(true, "faux", "", "")[0].CodeRetour);
         }
+
+        [Fact]
+        public void LoginSansFournisseurSeTermineEnExceptionEtGardeLesTokens()
+        {
+            var jeton = Lancer(false, "secret", "ancien", "")[0];
+            Assert.Equal(CodeRetour.LoginEnException, jeton.CodeRetour);
+            Assert.NotEmpty(jeton.ErreurDescription!);
+            Assert.Equal("ancien", jeton.RefreshToken);
+        }
     }
 }
