@@ -81,12 +81,12 @@ namespace AccesWebValvidexNetCore
         }
 
         [Fact]
-        public void LoginSansFournisseurSeTermineEnExceptionEtGardeLesTokens()
+        public void SansFournisseurLoginEtRefreshSeTerminentEnExceptionEtGardentLesTokens()
         {
-            var jeton = Lancer(false, "secret", "ancien", "")[0];
-            Assert.Equal(CodeRetour.LoginEnException, jeton.CodeRetour);
-            Assert.NotEmpty(jeton.ErreurDescription!);
-            Assert.Equal("ancien", jeton.RefreshToken);
+            var jetons = Lancer(false, "secret", "ancien", "", "refresh");
+            Assert.Equal(CodeRetour.LoginEnException, jetons[0].CodeRetour);
+            Assert.Equal(CodeRetour.RefreshEnException, jetons[1].CodeRetour);
+            Assert.All(jetons, jeton => Assert.True(jeton.ErreurDescription?.Length > 0 && jeton.RefreshToken == "ancien"));
         }
     }
 }
