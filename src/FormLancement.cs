@@ -188,8 +188,7 @@ namespace AccesWebValvidexNetCore
             {
                 try
                 {
-                    string jsonString = JsonSerializer.Serialize(Program.GestionToken.TokenWebValvidex, GestionToken.optionsJson);
-                    Output.Text = jsonString;
+                    Output.Text = JsonSerializer.Serialize(Program.GestionToken.TokenWebValvidex, GestionToken.optionsJson);
                 }
                 catch (Exception ex)
                 {
